@@ -50,7 +50,7 @@ public class HelpButton : MonoBehaviour
             ButtonImage.enabled = false;
             PadButton.SetActive(false);
             // The main menu is notified only when it is idle, both on show and on hide.
-            if (MainMenu.Instance != null && MainMenu.Instance.State == MainMenu.States.Idle)
+            if (MainMenu.Instance != null && MainMenu.Instance.State == MainMenu.States.MainInterface)
             {
                 MainMenu.Instance.OnHelpShow();
             }
@@ -88,7 +88,7 @@ public class HelpButton : MonoBehaviour
                     ImageViewer.Instance.Show(string.Empty);
                     ButtonImage.enabled = true;
                     mState = States.Idle;
-                    if (MainMenu.Instance != null && MainMenu.Instance.State == MainMenu.States.Idle)
+                    if (MainMenu.Instance != null && MainMenu.Instance.State == MainMenu.States.MainInterface)
                     {
                         MainMenu.Instance.OnHelpHide();
                     }

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TheEnd : MonoBehaviour
+{
+    public static bool GameCompletlyFinished;
+}
