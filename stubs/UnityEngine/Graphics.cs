@@ -69,7 +69,7 @@ namespace UnityEngine
         public Bounds bounds { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) =>
-            new Sprite { texture = texture, pixelsPerUnit = pixelsPerUnit, bounds = new Bounds(Vector3.zero, new Vector3(rect.width, rect.height) * (1 / pixelsPerUnit)) };
+            new Sprite { texture = texture, pixelsPerUnit = pixelsPerUnit, bounds = new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit)) };
     }
 
     public class Material : Object
