@@ -29,6 +29,7 @@ public class InputControler : MonoBehaviour
         get { return System.Array.Exists(Input.GetJoystickNames(), name => !string.IsNullOrEmpty(name)); }
     }
 
+    // A PS4 pad reports itself as "Wireless Controller".
     public bool IsUsingPs4Joypad
     {
         get { return System.Array.Exists(Input.GetJoystickNames(), name => name == "Wireless Controller"); }
