@@ -137,8 +137,10 @@ namespace UnityEngine
                 Send(live ? "OnEnable" : "OnDisable");
             }
             if (!gameObject.activeInHierarchy)
-                Engine.coroutines.ForEach(c => c.stopped |= c.owner == this);
+                StopCoroutines();
         }
+
+        internal void StopCoroutines() => Engine.coroutines.ForEach(c => c.stopped |= c.owner == this);
 
         internal void Send(string message)
         {
@@ -297,7 +299,7 @@ namespace UnityEngine
                 behaviour.enabled = false;
                 if (behaviour.awoken)
                     behaviour.Send("OnDestroy");
-                coroutines.ForEach(c => c.stopped |= c.owner == behaviour);
+                behaviour.StopCoroutines();
                 behaviour.gameObject.components.Remove(behaviour);
             }
             o.destroyed = true;
