@@ -479,15 +479,16 @@ public class SaveGameManager : MonoBehaviour
         if (!Directory.Exists(savedGameRootDir))
             Directory.CreateDirectory(savedGameRootDir);
         string filename = savedGameRootDir + "directory.data";
-        // Each entry is written as an exist byte, a name length byte, the ASCII name, a screenshot
+        // Each entry is written as an exist byte, a name length byte, the UTF-8 name, a screenshot
         // flag byte, then 320*180*3 = 172800 raw RGB24 bytes. The one-byte length limits names to
-        // 255 characters.
+        // 255 bytes.
         FileStream fs = File.OpenWrite(filename);
         foreach (DirectoryEntry entry in DirectoryEntries)
         {
             fs.WriteByte((byte)(entry.Exist ? 1 : 0));
-            fs.WriteByte((byte)entry.Name.Length);
-            fs.Write(System.Text.Encoding.ASCII.GetBytes(entry.Name), 0, entry.Name.Length);
+            byte[] name = System.Text.Encoding.UTF8.GetBytes(entry.Name);
+            fs.WriteByte((byte)name.Length);
+            fs.Write(name, 0, name.Length);
             fs.WriteByte((byte)(entry.Screenshot != null ? 1 : 0));
             if (entry.Screenshot != null)
                 fs.Write(entry.Screenshot.GetRawTextureData(), 0, ScreenShotWidth * ScreenShotHeight * 3);
@@ -522,7 +523,7 @@ public class SaveGameManager : MonoBehaviour
             int size = (int)fs.ReadByte();
             byte[] temp_buffer = new byte[size];
             fs.Read(temp_buffer, 0, size);
-            entry.Name = System.Text.Encoding.ASCII.GetString(temp_buffer);
+            entry.Name = System.Text.Encoding.UTF8.GetString(temp_buffer);
 
             if (fs.ReadByte() != 0)
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -32,6 +33,27 @@ public class SaveTests : SceneTest
         Assert.Equal("1", Saves.DirectoryEntries[0].Name);
         Assert.Equal(2, Saves.RetrySlot);
         Assert.False(Saves.AutoSaveExists);
+    }
+
+    [Fact]
+    public void DirectoryKeepsNamesOfACultureWithNonAsciiTimes()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("ko-KR");
+        try
+        {
+            Saves.DirectoryEntries[7].Exist = true;
+            Saves.DirectoryEntries[7].Name = Autosave("Okaar", 3);
+            Saves.SaveDirectory();
+            Saves.ResetDirectory();
+            Engine.Frame();
+            Assert.True(Saves.Ready);
+            Assert.Equal(Autosave("Okaar", 3), Saves.DirectoryEntries[7].Name);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
