@@ -141,7 +141,10 @@ public class HUD : MonoBehaviour
     {
         // Every visibility rule below dereferences Actor.Cutter.
         if (Actor.Cutter == null)
+        {
+            StatusGameObject.SetActive(false);
             return;
+        }
 
         // Status is copied in by value; later writes to mStatus, such as the Jump reset, do not
         // reach the caller's struct.

@@ -127,8 +127,8 @@ public class InstanceBatch : MonoBehaviour
                 }
 
                 // One bounds test decides the whole batch, so bounds must enclose every instance
-                // in matrices.
-                bool isVisible = GeometryUtility.TestPlanesAABB(frustumPlanes, batch.bounds);
+                // in matrices. Nothing is drawn until the camera has given the planes.
+                bool isVisible = frustumPlanes != null && GeometryUtility.TestPlanesAABB(frustumPlanes, batch.bounds);
                 if (isVisible)
                 {
                     // Instanced draws last one frame only, so this must run every frame.

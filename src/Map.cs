@@ -44,6 +44,7 @@ public class Map : MonoBehaviour
 	float mDifferedShowRequestTime = 0;
 
 	OutcastBridge.WorldId mCurrentWorldId;
+	OutcastBridge.WorldId mLoadMapWorldId;
 	ResourceRequest mLoadMapRequest;
 
 	[HideInInspector]
@@ -71,8 +72,8 @@ public class Map : MonoBehaviour
 
 	/// <summary>
 	/// Called once per frame until done: the first call starts the asynchronous load, later calls
-	/// apply it once finished. mCurrentWorldId is updated only then, so LateUpdate keeps calling
-	/// until the map is in place.
+	/// apply it once finished. mCurrentWorldId is updated only then, to the world the load was
+	/// started for, so LateUpdate keeps calling until the current world's map is in place.
 	/// </summary>
 	void WorldDependentSetup()
 	{
@@ -80,7 +81,7 @@ public class Map : MonoBehaviour
 		{
 			if (mLoadMapRequest.isDone)
 			{
-				mCurrentWorldId = OutcastBridge.Instance.worldId;
+				mCurrentWorldId = mLoadMapWorldId;
 
 				MeshRenderer meshRenderer = GetComponent<MeshRenderer>();
 				meshRenderer.material = mLoadMapRequest.asset as Material;
@@ -93,7 +94,8 @@ public class Map : MonoBehaviour
 		}
 		else
 		{
-			mLoadMapRequest = Resources.LoadAsync<Material>("Maps/" + MapNames[(int)OutcastBridge.Instance.worldId]);
+			mLoadMapWorldId = OutcastBridge.Instance.worldId;
+			mLoadMapRequest = Resources.LoadAsync<Material>("Maps/" + MapNames[(int)mLoadMapWorldId]);
 		}
 	}
 

@@ -471,7 +471,7 @@ public class SaveGameManager : MonoBehaviour
         if (!Directory.Exists(savePath))
             return false;
         string filename = savePath + "slot" + slotNum + ".data";
-        return ConvertByteArrayToGameData(File.ReadAllBytes(filename));
+        return ConvertByteArrayToGameData(File.Exists(filename) ? File.ReadAllBytes(filename) : null);
     }
 
     public void SaveDirectory()
@@ -518,9 +518,11 @@ public class SaveGameManager : MonoBehaviour
         // entry's current texture.
         foreach (DirectoryEntry entry in DirectoryEntries)
         {
-            entry.Exist = fs.ReadByte() != 0;
+            entry.Exist = fs.ReadByte() > 0;
 
             int size = (int)fs.ReadByte();
+            if (size < 0) // end of a truncated file
+                break;
             byte[] temp_buffer = new byte[size];
             fs.Read(temp_buffer, 0, size);
             entry.Name = System.Text.Encoding.UTF8.GetString(temp_buffer);
@@ -530,6 +532,7 @@ public class SaveGameManager : MonoBehaviour
                 size = ScreenShotWidth * ScreenShotHeight * 3;
                 temp_buffer = new byte[size];
                 fs.Read(temp_buffer, 0, size);
+                Destroy(entry.Screenshot);
                 entry.Screenshot = new Texture2D(ScreenShotWidth, ScreenShotHeight, TextureFormat.RGB24, false);
                 entry.Screenshot.LoadRawTextureData(temp_buffer);
                 entry.Screenshot.Apply();
