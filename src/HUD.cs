@@ -352,9 +352,9 @@ public class HUD : MonoBehaviour
             }
 
             // ShowBinoculars is called only on a change, since it swaps shaders and cameras.
-            bool m = mBinocularVisible;
+            bool oldBinocularVisible = mBinocularVisible;
             mBinocularVisible = Actor.Cutter.CurrentPluginPrimaryAction == OutcastBridge.HumanActions.UseBinocular;
-            if (m != mBinocularVisible)
+            if (oldBinocularVisible != mBinocularVisible)
             {
                 ShowBinoculars(mBinocularVisible);
             }
@@ -407,9 +407,9 @@ public class HUD : MonoBehaviour
     //--------------------------------------------------------------------------------
     public void UpdateBinoculars(ref OutcastBridge.cmdBinocularesUpdate update)
     {
-        var nextUpdateColor = VisibleCount.color;
+        var inactiveColor = VisibleCount.color;
         // Half-transparent copy of the active text colour, used for features that are off.
-        nextUpdateColor.a = 0.5f;
+        inactiveColor.a = 0.5f;
 
         // Camera XRay callbacks fire only on a state change; the indicator's active state is the
         // stored previous state.
@@ -426,11 +426,11 @@ public class HUD : MonoBehaviour
         }
 
         XRayActivated.SetActive(update.xRay);
-        XRayText.color = update.xRay ? VisibleCount.color : nextUpdateColor;
+        XRayText.color = update.xRay ? VisibleCount.color : inactiveColor;
 
         LockInfo.SetActive(update.xRay);
         LockActivated.SetActive(update.lockedId != -1);
-        LockText.color = update.lockedId != -1 ? VisibleCount.color : nextUpdateColor;
+        LockText.color = update.lockedId != -1 ? VisibleCount.color : inactiveColor;
         
         VisibleCount.gameObject.SetActive(update.xRay);
         VisibleCount.text = Actor.NumberSoldiersRendered.ToString();

@@ -16,9 +16,9 @@ public class HUDFollowPlayer : MonoBehaviour {
 
         // Blends indoor and aiming offsets; full indoor weight cancels aiming, then near-obstacle
         // and overall close-up weights are applied in turn.
-        var next = Mathf.Lerp(XIndoor, XAiming, Cameraman.Instance.FrameCoherentAimingCloseupWeight * (1.0f - Cameraman.Instance.FrameCoherentIndoorCloseupWeight));
-        var next2 = Mathf.Lerp(next, XNearObstacle, Cameraman.Instance.FrameCoherentSafeCloseupWeight);
-        var x = Mathf.Lerp(XDefault, next2, Cameraman.Instance.FrameCoherentCloseUpWeight);
+        var indoorOrAimingX = Mathf.Lerp(XIndoor, XAiming, Cameraman.Instance.FrameCoherentAimingCloseupWeight * (1.0f - Cameraman.Instance.FrameCoherentIndoorCloseupWeight));
+        var closeUpX = Mathf.Lerp(indoorOrAimingX, XNearObstacle, Cameraman.Instance.FrameCoherentSafeCloseupWeight);
+        var x = Mathf.Lerp(XDefault, closeUpX, Cameraman.Instance.FrameCoherentCloseUpWeight);
 
         (transform as RectTransform).anchoredPosition = new Vector2(x / 1920.0f * GUIManager.Instance.ReferenceResolution.x, Y);
     }

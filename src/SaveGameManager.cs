@@ -399,21 +399,21 @@ public class SaveGameManager : MonoBehaviour
             int destIndex = 0;
             // Sized to the compressed length when compression was used, otherwise to the original
             // size. Missing keys read as 0, so an empty array is returned.
-            byte[] voiceByteArray = new byte[compressedSize > 0 ? compressedSize : destSize];
+            byte[] outputByteArray = new byte[compressedSize > 0 ? compressedSize : destSize];
             for (int i = 0; i < blockCount; i++)
             {
                 var input = PlayerPrefs.GetString(key + ".data" + i);
                 byte[] decodedBytes = Convert.FromBase64String(input);
-                decodedBytes.CopyTo(voiceByteArray, destIndex);
+                decodedBytes.CopyTo(outputByteArray, destIndex);
                 destIndex += decodedBytes.Length;
             }
 
             if (compressedSize > 0)
             {
-                voiceByteArray = CLZF2.Decompress(voiceByteArray);
+                outputByteArray = CLZF2.Decompress(outputByteArray);
             }
 
-            return voiceByteArray;
+            return outputByteArray;
         }
 
         return new byte[0];
