@@ -43,9 +43,8 @@ public class HelpButton : MonoBehaviour
     {
         if (mState == States.Idle)
         {
-            string imageName = "ControlSchemeKeyboard";
             mState = States.ShowKeyboardMouse;
-            ImageViewer.Instance.Show(imageName);
+            ImageViewer.Instance.Show("ControlSchemeKeyboard");
 
             ButtonImage.enabled = false;
             PadButton.SetActive(false);

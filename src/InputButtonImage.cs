@@ -52,8 +52,7 @@ public class InputButtonImage : MonoBehaviour
             }
             else if (!InputControler.Instance.IsUsingJoypad && wasUsingJoypad)
             {
-                var image = gameObject.GetComponent<UnityEngine.UI.Image>();
-                image.sprite = ActionButtonSpritePC;
+                gameObject.GetComponent<UnityEngine.UI.Image>().sprite = ActionButtonSpritePC;
                 wasUsingJoypad = false;
             }
         }

@@ -83,8 +83,7 @@ public class Map : MonoBehaviour
 			{
 				mCurrentWorldId = mLoadMapWorldId;
 
-				MeshRenderer meshRenderer = GetComponent<MeshRenderer>();
-				meshRenderer.material = mLoadMapRequest.asset as Material;
+				GetComponent<MeshRenderer>().material = mLoadMapRequest.asset as Material;
 				// The negative Y scale flips the map image vertically to match the world.
 				transform.localScale = new Vector3(SizePerWorld[(int)mCurrentWorldId].x * MetersPerPixels, -SizePerWorld[(int)mCurrentWorldId].y * MetersPerPixels, 1);
 				transform.position = PositionPerWorld[(int)mCurrentWorldId];

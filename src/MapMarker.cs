@@ -48,7 +48,7 @@ public class MapMarker : MonoBehaviour
 					// Teleporter types come in pairs from TelepodWater1, so each pair shares one
 					// material: type TelepodWater1+3 uses material 1.
 					if (TargetProp.ObjectType >= ObjectProperty.ObjectTypes.TelepodWater1)
-						GetComponent<Renderer>().material = GUIManager.Instance.TelepodMapMarkerMaterials[((int)TargetProp.ObjectType - (int)ObjectProperty.ObjectTypes.TelepodWater1) / 2];
+						GetComponent<Renderer>().material = GUIManager.Instance.TelepodMapMarkerMaterials[(TargetProp.ObjectType - ObjectProperty.ObjectTypes.TelepodWater1) / 2];
 					// Teleporter markers start in the disappearing state and only scale in once
 					// their target becomes active.
 					mIsDisapearing = true;
@@ -124,7 +124,7 @@ public class MapMarker : MonoBehaviour
 		
 		bool isTargetActive = Map.Instance.FullScreen && TargetProp != null && TargetProp.IsInHand == false &&  Actor.Cutter &&
 			(
-				(Actor.Cutter.LeftHandProp == null || Actor.Cutter.LeftHandProp.ObjectType != TargetProp.ObjectType  &&  (int)Actor.Cutter.LeftHandProp.ObjectType != (int)TargetProp.ObjectType - 1) &&
+				(Actor.Cutter.LeftHandProp == null || Actor.Cutter.LeftHandProp.ObjectType != TargetProp.ObjectType  &&  Actor.Cutter.LeftHandProp.ObjectType != TargetProp.ObjectType - 1) &&
 				(TargetProp.ObjectInstance != null && TargetProp.ObjectInstance.rootContainer && TargetProp.ObjectInstance.rootContainer.gameObject && TargetProp.ObjectInstance.rootContainer.gameObject.activeInHierarchy)
 			) ||
 			TargetActor != null  &&  TargetActor.IsDead == false && (TargetActor.ObjectInstance != null && TargetActor.ObjectInstance.rootContainer && TargetActor.ObjectInstance.rootContainer.gameObject && TargetActor.ObjectInstance.rootContainer.gameObject.activeInHierarchy);

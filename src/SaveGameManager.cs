@@ -520,7 +520,7 @@ public class SaveGameManager : MonoBehaviour
         {
             entry.Exist = fs.ReadByte() > 0;
 
-            int size = (int)fs.ReadByte();
+            int size = fs.ReadByte();
             if (size < 0) // end of a truncated file
                 break;
             byte[] temp_buffer = new byte[size];
