@@ -132,7 +132,7 @@ public class InstanceBatch : MonoBehaviour
                 if (isVisible)
                 {
                     // Instanced draws last one frame only, so this must run every frame.
-                    Graphics.DrawMeshInstanced(batch.mesh, batch.subMesh, batch.material, batch.matrices, batch.matrices.Length, null, ShadowCastingMode.On, true, batch.layer);
+                    Graphics.DrawMeshInstanced(batch.mesh, batch.subMesh, batch.material, batch.matrices, batch.matrices.Length, null, shadowCastingMode, receivingShadow, batch.layer);
                 }
             }
         }

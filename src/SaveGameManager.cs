@@ -195,7 +195,7 @@ public class SaveGameManager : MonoBehaviour
     public int GetAutoSaveSlotToSave()
     {
         DateTime minTime = DateTime.MaxValue;
-        int minSlot = 7; // default to last save
+        int minSlot = DefaultAutoSaveSlot; // default to last save
         int firstFree = -1;
         int slot = 0;
         foreach (DirectoryEntry entry in DirectoryEntries)
